@@ -1,0 +1,144 @@
+// Stand-in for the Unity player loop, which the host drives: the scenes and prefabs that the host
+// registers, and the frames (Awake, Start, Update, coroutines).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Runtime
+    {
+        /// <summary>The PlayerPrefs file.</summary>
+        public static string PrefsFile = "prefs.txt";
+
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        internal static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
+        internal static int activeScene = -1, pendingScene = -1;
+        private static readonly Dictionary<string, Func<GameObject>> recipes = new Dictionary<string, Func<GameObject>>();
+        private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        private static readonly List<Routine> routines = new List<Routine>();
+        private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        private static int frameCount;
+
+        private class Routine
+        {
+            public MonoBehaviour owner;
+            public IEnumerator body;
+            public float resumeAt;
+            public int resumeFrame;
+        }
+
+        public static int FrameRate => Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
+
+        /// <summary>Registers the next scene index under a name; build makes its objects.</summary>
+        public static void AddScene(string name, Action build) => scenes.Add((name, build));
+
+        /// <summary>Registers a prefab for Resources.Load; build makes it once, outside any scene.</summary>
+        public static void AddPrefab(string path, Func<GameObject> build) => recipes[path] = build;
+
+        internal static Object LoadPrefab(string path)
+        {
+            if (!prefabs.TryGetValue(path, out var prefab) && recipes.TryGetValue(path, out var build))
+            {
+                int count = objects.Count;
+                prefabs[path] = prefab = build();
+                objects.RemoveRange(count, objects.Count - count);
+            }
+            return prefab;
+        }
+
+        /// <summary>
+        /// One frame: a scene asked for is loaded first, then every newly active behaviour gets Awake
+        /// and Start, every active one Update, and the coroutines that are due go on.
+        /// </summary>
+        public static void Frame()
+        {
+            if (pendingScene >= 0)
+            {
+                objects.Clear();
+                routines.Clear();
+                activeScene = pendingScene;
+                pendingScene = -1;
+                scenes[activeScene].build();
+            }
+            frameCount++;
+            Time.deltaTime = Time.timeScale / FrameRate;
+            Time.time += Time.deltaTime;
+            for (var fresh = Behaviours().Where(b => !b.started).ToList(); fresh.Count > 0; fresh = Behaviours().Where(b => !b.started).ToList())
+            {
+                foreach (var behaviour in fresh.Where(b => !b.awoken))
+                {
+                    behaviour.awoken = true;
+                    Call(behaviour, "Awake");
+                }
+                foreach (var behaviour in fresh)
+                {
+                    behaviour.started = true;
+                    Call(behaviour, "Start");
+                }
+            }
+            foreach (var behaviour in Behaviours().ToList())
+            {
+                Call(behaviour, "Update");
+            }
+            foreach (var routine in routines.ToList())
+            {
+                if (routines.Contains(routine) && frameCount >= routine.resumeFrame && Time.time >= routine.resumeAt && !Step(routine))
+                {
+                    routines.Remove(routine);
+                }
+            }
+        }
+
+        private static IEnumerable<MonoBehaviour> Behaviours() =>
+            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>());
+
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)
+        {
+            var routine = new Routine { owner = owner, body = body };
+            if (Step(routine))
+            {
+                routines.Add(routine);
+            }
+        }
+
+        /// <summary>Runs a coroutine to its next yield; false once it has ended.</summary>
+        private static bool Step(Routine routine)
+        {
+            try
+            {
+                if (!routine.body.MoveNext())
+                {
+                    return false;
+                }
+            }
+            catch (Exception exception)
+            {
+                Debug.Log(exception);
+                return false;
+            }
+            routine.resumeFrame = frameCount + 1;
+            routine.resumeAt = Time.time + (routine.body.Current is WaitForSeconds wait ? wait.seconds : 0f);
+            return true;
+        }
+
+        private static void Call(MonoBehaviour behaviour, string name, params object[] args)
+        {
+            var key = (behaviour.GetType(), name);
+            if (!methods.TryGetValue(key, out var method))
+            {
+                methods[key] = method = key.Item1.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            }
+            try
+            {
+                method?.Invoke(behaviour, args);
+            }
+            catch (TargetInvocationException exception)
+            {
+                Debug.Log(exception.InnerException);
+            }
+        }
+    }
+}
