@@ -43,6 +43,10 @@ public class PlayerCar : MonoBehaviour {
 	}
 
 
+	void OnCollisionEnter(Collision col){
+		StaticVariables.crashDamage = col.relativeVelocity.magnitude;
+	}
+
 	void OnTriggerEnter(Collider col){
 
 		if (col.gameObject.tag == "TrafficCarTrigger") {

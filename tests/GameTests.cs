@@ -187,6 +187,33 @@ public class GameTests
     }
 
     [Fact]
+    public void PassingTrafficInTheNextLaneScoresANearMiss()
+    {
+        var screen = Screens(Play("SelectMap 1", "gas 1", "wait 7", "gas 0", "wait 30", "show"))[0];
+        Assert.Equal("on +150", Shown(screen, "textAddedScore"));
+    }
+
+    [Fact]
+    public void CollisionsWearTheCarDownUntilTheRunEndsAndPays()
+    {
+        string[] run = { "SelectMap 1", "gas 1", "wait 7", "gas 0", "steer -1", "wait 0.2", "steer 0", "wait 120" };
+        var output = Play(run.Concat(new[] { "show", "GPSLeaderboards", "MainMenu", "show" }).Concat(run).ToArray());
+        var screens = Screens(output);
+        int score = int.Parse(Shown(screens[0], "textEndScore"));
+        Assert.Equal("on", Shown(screens[0], "endGame"));
+        Assert.Equal("off", Shown(screens[0], "uiControls"));
+        Assert.True(float.Parse(Shown(screens[0], "sliderDamage"), CultureInfo.InvariantCulture) <= 0f);
+        Assert.Equal(0f, Car(screens[0])[0]);
+        Assert.Equal((score / 2).ToString(), Shown(screens[0], "textEndMoney"));
+        Assert.Contains("LEADERBOARD_MAP_I_ID: " + score, output);
+        Assert.Equal((25000 + score / 2).ToString("0,000"), Shown(screens[1], "textCash"));
+        Assert.Equal(score.ToString(), Shown(screens[1], "textScores[0]"));
+        var runs = output.Split("scene: Menu");
+        Assert.DoesNotContain("ad shown", runs[0]);
+        Assert.Contains("ad shown", runs[1]);
+    }
+
+    [Fact]
     public void PauseHoldsTheRaceUntilResumedAndRestartAndMenuLeaveIt()
     {
         var output = Play("SelectMap 1", "gas 1", "wait 2", "PauseResumeGame", "show", "gas 1", "wait 5", "show", "PauseResumeGame", "show",

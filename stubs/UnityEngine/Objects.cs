@@ -174,6 +174,11 @@ namespace UnityEngine
         public bool isTrigger;
     }
 
+    public class Collision
+    {
+        public Vector3 relativeVelocity { get; internal set; }
+    }
+
     public class AudioClip : Object
     {
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop, which the host drives: the scenes and prefabs that the host
-// registers, and the frames (Awake, Start, Update, coroutines).
+// registers, the frames (Awake, Start, Update, coroutines) and the box-collider physics events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,6 +20,8 @@ namespace UnityEngine
         private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         private static readonly List<Routine> routines = new List<Routine>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        private static Dictionary<Collider, Vector3> lastPositions = new Dictionary<Collider, Vector3>();
         private static int frameCount;
 
         private class Routine
@@ -51,7 +53,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: a scene asked for is loaded first, then every newly active behaviour gets Awake
-        /// and Start, every active one Update, and the coroutines that are due go on.
+        /// and Start, every active one Update, the coroutines that are due go on, and the colliders
+        /// that started to overlap get their events.
         /// </summary>
         public static void Frame()
         {
@@ -59,6 +62,8 @@ namespace UnityEngine
             {
                 objects.Clear();
                 routines.Clear();
+                touching.Clear();
+                lastPositions.Clear();
                 activeScene = pendingScene;
                 pendingScene = -1;
                 scenes[activeScene].build();
@@ -90,6 +95,7 @@ namespace UnityEngine
                     routines.Remove(routine);
                 }
             }
+            Physics();
         }
 
         private static IEnumerable<MonoBehaviour> Behaviours() =>
@@ -138,6 +144,62 @@ namespace UnityEngine
             catch (TargetInvocationException exception)
             {
                 Debug.Log(exception.InnerException);
+            }
+        }
+
+        /// <summary>
+        /// Colliders of different cars that start to overlap: OnTriggerEnter where either is a
+        /// trigger, else OnCollisionEnter with the velocities from their last frame's movement.
+        /// </summary>
+        private static void Physics()
+        {
+            var colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
+            var positions = colliders.ToDictionary(c => c, c => c.transform.position);
+            Vector3 Velocity(Collider c) => lastPositions.TryGetValue(c, out var last) && Time.deltaTime > 0f ? (positions[c] - last) / Time.deltaTime : Vector3.zero;
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    if (Root(a.transform) == Root(b.transform) || !Overlap(a, b))
+                    {
+                        continue;
+                    }
+                    now.Add((a, b));
+                    if (touching.Contains((a, b)))
+                    {
+                        continue;
+                    }
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        Send(a.gameObject, "OnTriggerEnter", b);
+                        Send(b.gameObject, "OnTriggerEnter", a);
+                    }
+                    else
+                    {
+                        Send(a.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = Velocity(a) - Velocity(b) });
+                        Send(b.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = Velocity(b) - Velocity(a) });
+                    }
+                }
+            }
+            touching = now;
+            lastPositions = positions;
+        }
+
+        private static Transform Root(Transform transform) => transform.parent == null ? transform : Root(transform.parent);
+
+        private static bool Overlap(Collider a, Collider b)
+        {
+            Vector3 pa = a.transform.position, pb = b.transform.position, sa = a.transform.localScale, sb = b.transform.localScale;
+            return Mathf.Abs(pa.x - pb.x) * 2f < sa.x + sb.x && Mathf.Abs(pa.y - pb.y) * 2f < sa.y + sb.y && Mathf.Abs(pa.z - pb.z) * 2f < sa.z + sb.z;
+        }
+
+        private static void Send(GameObject target, string name, object arg)
+        {
+            foreach (var behaviour in target.components.OfType<MonoBehaviour>().ToList())
+            {
+                Call(behaviour, name, arg);
             }
         }
     }
