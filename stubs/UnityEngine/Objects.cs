@@ -142,7 +142,7 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        public void StartCoroutine(IEnumerator routine) => Runtime.StartCoroutine(this, routine);
+        public void StartCoroutine(IEnumerator routine) => Runtime.StartCoroutine(routine);
     }
 
     public class WaitForSeconds

@@ -26,7 +26,6 @@ namespace UnityEngine
 
         private class Routine
         {
-            public MonoBehaviour owner;
             public IEnumerator body;
             public float resumeAt;
             public int resumeFrame;
@@ -101,9 +100,9 @@ namespace UnityEngine
         private static IEnumerable<MonoBehaviour> Behaviours() =>
             objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>());
 
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)
+        internal static void StartCoroutine(IEnumerator body)
         {
-            var routine = new Routine { owner = owner, body = body };
+            var routine = new Routine { body = body };
             if (Step(routine))
             {
                 routines.Add(routine);
