@@ -70,7 +70,7 @@ namespace UnityEngine
             frameCount++;
             Time.deltaTime = Time.timeScale / FrameRate;
             Time.time += Time.deltaTime;
-            for (var fresh = Behaviours().Where(b => !b.started).ToList(); fresh.Count > 0; fresh = Behaviours().Where(b => !b.started).ToList())
+            while (Behaviours().Where(b => !b.started).ToList() is var fresh && fresh.Count > 0)
             {
                 foreach (var behaviour in fresh.Where(b => !b.awoken))
                 {
