@@ -109,13 +109,14 @@ public class TrafficCar
 
     public IEnumerator SignalLight()
     {
-        // Each loop turns the light on for 1 s and then off. Because there is no wait after
-        // turning it off, the light looks steady until signaling ends.
+        // Each loop turns the light on for 1 s and then off for 1 s, so it blinks until signaling
+        // ends.
         while (signalLightStarted)
         {
             SignalLightActive();
             yield return new WaitForSeconds(1f);
             SignalLightDeactive();
+            yield return new WaitForSeconds(1f);
         }
     }
 
@@ -460,10 +461,16 @@ public class Engine : MonoBehaviour
             Social.ShowLeaderboardUI();
         else
         {
-            // Authenticate completes asynchronously, so the leaderboard UI is requested before the
-            // login result is known.
-            GPSLogin();
-            Social.ShowLeaderboardUI();
+            // Authenticate completes asynchronously, so the leaderboard UI opens from its callback
+            // once sign-in has succeeded.
+            Social.localUser.Authenticate((bool success) =>
+            {
+                if (success)
+                {
+                    Menu.logined = true;
+                    Social.ShowLeaderboardUI();
+                }
+            });
         }
     }
 
@@ -524,7 +531,7 @@ public class Engine : MonoBehaviour
                                 freeCount++;
                             }
                         }
-                        for (int n = 0; n < 4; n++)
+                        for (int n = 0; n < 4 && freeCount > 0; n++)
                         {
                             // Four random draws from the free cars; the one whose lanePossibility
                             // for this lane is highest wins, so a car's weights shape which lanes
@@ -536,6 +543,12 @@ public class Engine : MonoBehaviour
                                 bestPossibility = trafficCar[freeCars[pick]].lanePossibility[k % 4];
                                 chosenCar = freeCars[pick];
                             }
+                        }
+                        // With no free car, or only zero weights drawn for this lane, the slot
+                        // stays empty.
+                        if (chosenCar == -1)
+                        {
+                            continue;
                         }
                         trafficCar[chosenCar].SetPosition(new Vector3(laneX[k % 4], 0f, rowZ[k / 4]));
                         trafficCar[chosenCar].isFree = false;
@@ -580,7 +593,7 @@ public class Engine : MonoBehaviour
             // jump in position, then restored at the end of the block.
             AudioListener.volume = 0f;
             playerCar.position = new Vector3(playerCar.position.x, playerCar.position.y, playerCar.position.z - 1200f);
-            playerCar.rotation = Quaternion.Euler(0f, playerCar.rotation.y, 0f);
+            playerCar.rotation = Quaternion.Euler(0f, playerCar.rotation.eulerAngles.y, 0f);
             trafficCreatePoint[0] -= 1200f;
             trafficCreatePoint[1] -= 1200f;
             totalDistance += 1200;
@@ -807,9 +820,9 @@ public class Engine : MonoBehaviour
                     trafficCar[i].signalLightStarted = true;
                     StartCoroutine(trafficCar[i].SignalLight());
                 }
-                // BrakeLight clears brakeLightOpen only after its 2 s, so a new coroutine can
-                // start on each 1 s tick while the light is still on.
-                if (trafficCar[i].brakeLightOpen)
+                // BrakeLight clears brakeLightOpen only after its 2 s, so a new one starts only once
+                // the light is off again.
+                if (trafficCar[i].brakeLightOpen && !trafficCar[i].brakeLight.activeSelf)
                 {
                     StartCoroutine(trafficCar[i].BrakeLight());
                 }

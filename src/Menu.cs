@@ -216,10 +216,15 @@ public class Menu : MonoBehaviour
             Social.ShowLeaderboardUI();
         else
         {
-            GPSLogin();
-            // Called straight after starting sign-in without waiting for the result, so the UI
-            // call can run before the login completes.
-            Social.ShowLeaderboardUI();
+            // Sign-in answers later, so the UI opens from its callback once the login succeeds.
+            Social.localUser.Authenticate((bool success) =>
+            {
+                if (success)
+                {
+                    logined = true;
+                    Social.ShowLeaderboardUI();
+                }
+            });
         }
     }
 

@@ -167,11 +167,21 @@ public class GameTests
     [Fact]
     public void RaceStartsWithTheSavedCarTuningAndPaintAndSpawnsTraffic()
     {
-        var screens = Screens(Play("SelectColor 2", "BuyUpgrade 0", "wait 1", "SelectMap 1", "show", "gas 1", "wait 15", "show"));
+        var frames = Enumerable.Repeat(new[] { "wait 0.01", "show" }, 4000).SelectMany(frame => frame);
+        var screens = Screens(Play(new[] { "SelectColor 2", "BuyUpgrade 0", "wait 1", "SelectMap 1", "show", "gas 1", "wait 15", "show" }.Concat(frames).ToArray()));
         Assert.Equal("materialColors2", Shown(screens[0], "body0"));
         Assert.Equal(new[] { 0f, 0f, 1.2f, 20f }, Car(screens[0]));
         Assert.Equal(255f, Car(screens[1])[0]);
         Assert.Contains("traffic ", screens[1]);
+
+        // Frame by frame, a traffic car on the road only moves on: new rows take free cars alone,
+        // even when the pool runs out.
+        var ahead = screens.Skip(1).Select(screen => Regex.Matches(screen, @"^traffic (\d+): lane \d+, z ([-\d.]+)", RegexOptions.Multiline)
+            .ToDictionary(m => m.Groups[1].Value, m => float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) - Car(screen)[3])).ToArray();
+        for (int i = 1; i < ahead.Length; i++)
+        {
+            Assert.All(ahead[i].Where(car => ahead[i - 1].ContainsKey(car.Key)), car => Assert.True(car.Value - ahead[i - 1][car.Key] < 10f, "traffic " + car.Key + " jumped ahead"));
+        }
     }
 
     [Fact]

@@ -49,6 +49,19 @@ namespace UnityEngine
                 w = (float)(cy * cx * cz + sy * sx * sz)
             };
         }
+
+        /// <summary>The x, y and z degrees, each from 0 to 360, that Euler turns into this rotation.</summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double deg = 180.0 / Math.PI;
+                double ex = Math.Asin(Math.Clamp(2.0 * (w * x - y * z), -1.0, 1.0)) * deg;
+                double ey = Math.Atan2(2.0 * (w * y + x * z), 1.0 - 2.0 * (x * x + y * y)) * deg;
+                double ez = Math.Atan2(2.0 * (w * z + x * y), 1.0 - 2.0 * (x * x + z * z)) * deg;
+                return new Vector3((float)((ex + 360.0) % 360.0), (float)((ey + 360.0) % 360.0), (float)((ez + 360.0) % 360.0));
+            }
+        }
     }
 
     public struct Color
