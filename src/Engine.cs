@@ -835,11 +835,11 @@ public class Engine : MonoBehaviour
         int carId = PlayerPrefs.GetInt("Car", 0);
         // The car prefab is picked by the saved "Car" id, with 0 as default. The tuning values
         // below fall back to these numbers when nothing is saved for that car.
-        GameObject gameObject = Instantiate(Resources.Load("GameCars/GameCar" + carId), new Vector3(0f, 1.2f, 20f), Quaternion.identity) as GameObject;
+        GameObject car = Instantiate(Resources.Load("GameCars/GameCar" + carId), new Vector3(0f, 1.2f, 20f), Quaternion.identity) as GameObject;
 
-        carController = gameObject.GetComponent<RCC_CarControllerV3>();
-        carCamera.playerCar = gameObject.transform;
-        playerCar = gameObject.transform;
+        carController = car.GetComponent<RCC_CarControllerV3>();
+        carCamera.playerCar = car.transform;
+        playerCar = car.transform;
         carController.maxspeed = PlayerPrefs.GetInt("Car" + carId + "MaxSpeed", 260);
         carController.engineTorque = PlayerPrefs.GetInt("Car" + carId + "MaxTorque", 2500);
         carController.brakeTorque = PlayerPrefs.GetInt("Car" + carId + "MaxBraking", 20000);
@@ -852,27 +852,27 @@ public class Engine : MonoBehaviour
     {
         int carId = PlayerPrefs.GetInt("Car", 0);
         int colorId = PlayerPrefs.GetInt("Car" + carId + "ColorSelected", 0);
-        GameObject gameObject = GameObject.Find("body" + carId);
-        Material[] array = new Material[gameObject.GetComponent<Renderer>().materials.Length];
-        for (int i = 0; i < gameObject.GetComponent<Renderer>().materials.Length; i++)
+        GameObject body = GameObject.Find("body" + carId);
+        Material[] tempMaterials = new Material[body.GetComponent<Renderer>().materials.Length];
+        for (int i = 0; i < body.GetComponent<Renderer>().materials.Length; i++)
         {
-            array[i] = gameObject.GetComponent<Renderer>().materials[i];
+            tempMaterials[i] = body.GetComponent<Renderer>().materials[i];
         }
         // Only the slot given in Menu.carMaterialIndex for this car is recoloured. The array is
         // rebuilt because the materials getter returns a copy.
-        array[Menu.carMaterialIndex[carId]] = materialColors[colorId];
-        gameObject.GetComponent<Renderer>().materials = array;
+        tempMaterials[Menu.carMaterialIndex[carId]] = materialColors[colorId];
+        body.GetComponent<Renderer>().materials = tempMaterials;
         if (carId == 1)
         {
             // Car 1 also has a "parts" mesh whose first material takes the body colour.
-            GameObject gameObject2 = GameObject.Find("parts");
-            Material[] array2 = new Material[gameObject2.GetComponent<Renderer>().materials.Length];
-            for (int j = 0; j < gameObject2.GetComponent<Renderer>().materials.Length; j++)
+            GameObject parts = GameObject.Find("parts");
+            Material[] partsMaterials = new Material[parts.GetComponent<Renderer>().materials.Length];
+            for (int j = 0; j < parts.GetComponent<Renderer>().materials.Length; j++)
             {
-                array2[j] = gameObject2.GetComponent<Renderer>().materials[j];
+                partsMaterials[j] = parts.GetComponent<Renderer>().materials[j];
             }
-            array2[0] = materialColors[colorId];
-            gameObject2.GetComponent<Renderer>().materials = array2;
+            partsMaterials[0] = materialColors[colorId];
+            parts.GetComponent<Renderer>().materials = partsMaterials;
         }
     }
 }
