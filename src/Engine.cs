@@ -49,10 +49,6 @@ public class TrafficCar
 
     private bool stoping;
 
-    public TrafficCar()
-    {
-    }
-
     public void MoveForwardTrafficCar()
     {
         // Traffic only moves while within 90 units ahead of the player. A car held still sets
@@ -628,7 +624,7 @@ public class Engine : MonoBehaviour
             currentScore += StaticVariables.addScoreAmount;
             textTotalScore.text = currentScore + string.Empty;
             // Popup x follows the triggering car's lane position, scaled 30 times into UI units.
-            AddedScore.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)StaticVariables.triggeredTrafficCarPositionX * 30f, -100f);
+            AddedScore.GetComponent<RectTransform>().anchoredPosition = new Vector2(StaticVariables.triggeredTrafficCarPositionX * 30f, -100f);
             textAddedScore.GetComponent<Text>().text = "+" + StaticVariables.addScoreAmount;
             // Turning it off and on again restarts the popup each time, even if it was already
             // showing.
@@ -647,7 +643,7 @@ public class Engine : MonoBehaviour
             // 100. A crashDamage of 10 takes 15. At 0 or below, the run ends through the crash
             // flag.
             StaticVariables.totalDamage = StaticVariables.totalDamage - (int)(StaticVariables.crashDamage * 1.5f);
-            sliderDamage.value = (float)StaticVariables.totalDamage;
+            sliderDamage.value = StaticVariables.totalDamage;
             if (StaticVariables.totalDamage <= 0)
             {
                 StaticVariables.crashed = true;
@@ -662,7 +658,7 @@ public class Engine : MonoBehaviour
     {
         // Shown in km. The 20 offsets the player's spawn z, so the readout starts at 0.00. For
         // example, after one wrap at z 520: (1200 + 520 - 20) / 1000 = 1.70.
-        textDistance.text = (((float)totalDistance + (int)playerCar.transform.position.z- 20) / 1000f).ToString("f2");
+        textDistance.text = ((totalDistance + (int)playerCar.transform.position.z - 20) / 1000f).ToString("f2");
     }
 
     private void IsCrash()
@@ -679,7 +675,6 @@ public class Engine : MonoBehaviour
             // Half the run's score becomes cash, using integer division, so a score of 45 pays 22.
             int money = currentScore / 2;
             textEndMoney.text = money.ToString();
-            int score = currentScore;
             textEndScore.text = currentScore.ToString();
             PlayerPrefs.SetInt("Cash", PlayerPrefs.GetInt("Cash") + money);
 
@@ -692,10 +687,10 @@ public class Engine : MonoBehaviour
 
             // Only a new per-map best is saved and reported, and the key is the map id followed by
             // "Score".
-            if (PlayerPrefs.GetInt(Engine.mapId + "Score", 0) < score)
+            if (PlayerPrefs.GetInt(Engine.mapId + "Score", 0) < currentScore)
             {
-                PlayerPrefs.SetInt(Engine.mapId + "Score", score);
-                GPSReportScore(score);
+                PlayerPrefs.SetInt(Engine.mapId + "Score", currentScore);
+                GPSReportScore(currentScore);
             }
 
             endGame.SetActive(true);

@@ -285,9 +285,7 @@ public class Menu : MonoBehaviour
         if (currentCar != 0)
         {
 
-            GameObject car = Instantiate(Resources.Load("MenuCars/MenuCar" + currentCar), cars[0].transform.position, cars[0].transform.rotation) as GameObject;
-
-            cars[currentCar] = car;
+            cars[currentCar] = Instantiate(Resources.Load("MenuCars/MenuCar" + currentCar), cars[0].transform.position, cars[0].transform.rotation) as GameObject;
 
         }
         else
@@ -326,9 +324,7 @@ public class Menu : MonoBehaviour
         if (cars[currentCar] == null)
         {
 
-            GameObject car = Instantiate(Resources.Load("MenuCars/MenuCar" + currentCar), cars[0].transform.position, cars[0].transform.rotation) as GameObject;
-
-            cars[currentCar] = car;
+            cars[currentCar] = Instantiate(Resources.Load("MenuCars/MenuCar" + currentCar), cars[0].transform.position, cars[0].transform.rotation) as GameObject;
 
         }
         else
@@ -389,9 +385,7 @@ public class Menu : MonoBehaviour
         if (cars[currentCar] == null)
         {
 
-            GameObject car = Instantiate(Resources.Load("MenuCars/MenuCar" + currentCar), cars[0].transform.position, cars[0].transform.rotation) as GameObject;
-
-            cars[currentCar] = car;
+            cars[currentCar] = Instantiate(Resources.Load("MenuCars/MenuCar" + currentCar), cars[0].transform.position, cars[0].transform.rotation) as GameObject;
 
         }
         else
