@@ -674,15 +674,14 @@ public class Menu : MonoBehaviour
             parts.GetComponent<Renderer>().materials = partsMaterials;
         }
 
-        // Buying a colour requires an owned car. The animation uses a literal 1000, which matches
-        // colorPrice.
+        // Buying a colour requires an owned car.
         if (GetCash() >= colorPrice && PlayerPrefs.GetInt("Car" + "" + currentCar + "Color" + colorId + "Buyed", 0) == 0 && carBuyState[currentCar] == 1)
         {
 
             imageColorLock[colorId].SetActive(false);
 
             PlayerPrefs.SetInt("Car" + "" + currentCar + "Color" + colorId + "Buyed", 1);
-            StartCoroutine(TextCountDecreaseAnimation(1000, textCash, GetCash()));
+            StartCoroutine(TextCountDecreaseAnimation(colorPrice, textCash, GetCash()));
             SetCash(-colorPrice);
             PlayerPrefs.SetInt("Car" + "" + currentCar + "ColorSelected", colorId);
 
