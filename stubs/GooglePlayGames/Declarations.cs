@@ -1,4 +1,4 @@
-// Stand-in declarations for the games plugin and Google Play services types that the first commit's
+// Stand-in declarations for the games plugin and Google Play services types that the
 // plugin files (src/GooglePlayGames, src/Com) name. Nothing calls them.
 namespace GooglePlayGames.BasicApi
 {
